@@ -364,8 +364,7 @@ namespace BrainAppWeb
                 userScores.Add("score702", record702.ToString());
                 userScores.Add("score703", record703.ToString());
                 userScores.Add("score401", record401.ToString());
-                // score402 is seeded from record401, not record402.
-                userScores.Add("score402", record401.ToString());
+                userScores.Add("score402", record402.ToString());
             }           
         }
 
@@ -1110,8 +1109,6 @@ namespace BrainAppWeb
             if (menuexercise == 1)
             {
                 FakeAnswer();
-                // Because FakeAnswer may negate a negative result, this stored value can differ
-                // from the label. Each click handler compares the stored value, not the text.
                 answer1value = eqAnswer - randomoffset;
                 btnSMA1.Content = (answerUpdate);
 
@@ -1258,6 +1255,7 @@ namespace BrainAppWeb
                         truefake = truefake * -1;
                     }
                 }
+                randomoffset = eqAnswer - truefake;
                 answerUpdate = truefake.ToString();
             }
         }
@@ -1751,14 +1749,14 @@ namespace BrainAppWeb
             gridB2.Visibility = Visibility.Visible;
             gridB3.Visibility = Visibility.Visible;
 
-            if (menumode == 992)
+            if (menumode == 992 || menumode == 991)
             {
                 SetBalloonDirection();
 
             }
             
             RefreshBalloonsStoryBoard.Begin();
-            if (reverseballoons == false && menumode == 992)
+            if (reverseballoons == false)
             {
                 // The width of gridLowest shows the current arrow state. 181 is its low-to-high
                 // width and 412 its high-to-low width, so the animation plays only when the state
@@ -2375,6 +2373,7 @@ namespace BrainAppWeb
 
         private void CardsOff()
         {
+            buttonsenabled = false;
             CardsOffStoryBoard.Begin();
         }
 
@@ -2492,7 +2491,7 @@ namespace BrainAppWeb
         #region Missing Signs
 
         /// <summary>
-        /// Advanced and Genius share the same limits, so only the stored best differs between them.
+        /// Each difficulty uses the limits that Speed Math uses for it.
         /// </summary>
         private void SetupMissingSigns()
         {
@@ -2514,7 +2513,7 @@ namespace BrainAppWeb
             if (menumode == 702)
             {
                 lblResultsDifficulty.Content = "Advanced";
-                numberlimit = 30;
+                numberlimit = 20;
                 offsetlimit = 5;
                 record = record702;
             }
@@ -2601,6 +2600,7 @@ namespace BrainAppWeb
         private void btnPlus_Click(object sender, RoutedEventArgs e)
         {
             randomsign = 1;
+            wronganswer = eqAnswer;
             
             if (eqNum1 + eqNum2 == eqAnswer)
             {
@@ -2619,6 +2619,7 @@ namespace BrainAppWeb
         {
             
             randomsign = 2;
+            wronganswer = eqAnswer;
             if (eqNum1 * eqNum2 == eqAnswer)
             {
                 this.CorrectAnswer();
@@ -2635,6 +2636,7 @@ namespace BrainAppWeb
         {
             
             randomsign = 0;
+            wronganswer = eqAnswer;
             if (eqNum1 - eqNum2 == eqAnswer)
             {
                 this.CorrectAnswer();
