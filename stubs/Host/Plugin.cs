@@ -124,7 +124,7 @@ namespace Host
                 MediaElement sound => sound.CurrentState.ToString(),
                 _ => "",
             };
-            return string.Join(" ", element.Name, state, element.Visibility, "opacity " + element.Opacity.ToString(CultureInfo.InvariantCulture))
+            return element.Name + (state == "" ? "" : " " + state) + " " + element.Visibility + " opacity " + element.Opacity.ToString(CultureInfo.InvariantCulture)
                 + (double.IsNaN(element.Width) ? "" : " width " + element.Width.ToString(CultureInfo.InvariantCulture))
                 + (double.IsNaN(element.Height) ? "" : " height " + element.Height.ToString(CultureInfo.InvariantCulture));
         }

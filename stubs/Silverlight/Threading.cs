@@ -13,6 +13,11 @@ namespace System.Windows.Threading
         readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
         internal readonly List<DispatcherTimer> Timers = new List<DispatcherTimer>();
 
+        /// <summary>
+        /// Delayed calls sleep on pool threads (Perform); enough of them keeps each call on time.
+        /// </summary>
+        static Dispatcher() => ThreadPool.SetMinThreads(32, 32);
+
         public override void Post(SendOrPostCallback d, object state) => queue.Add(() => d(state));
 
         /// <summary>Plug-in side: runs the page on this thread for that long.</summary>
