@@ -32,7 +32,8 @@ namespace System.Windows.Threading
                 {
                     if (UI.Timers.Contains(timer) && timer.Due <= now)
                     {
-                        timer.Due = now + timer.Interval;
+                        // Keeps the cadence, so a 60 s countdown lasts 60 s; time not pumped is not made up.
+                        timer.Due = timer.Due + timer.Interval > now ? timer.Due + timer.Interval : now + timer.Interval;
                         timer.Raise();
                     }
                 }

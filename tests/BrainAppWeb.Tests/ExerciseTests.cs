@@ -109,7 +109,7 @@ namespace BrainAppWeb.Tests
             {
                 page.Do("click " + Answer(page, SMButtons, SpeedMathAnswer(page), true));
             }
-            page.Do("click " + Answer(page, SMButtons, SpeedMathAnswer(page), false), "wait 30.5");
+            page.Do("click " + Answer(page, SMButtons, SpeedMathAnswer(page), false), "wait 31");
 
             AssertResults(page, "3", "1", "2");
             Assert.Equal(before == 0 ? "" : "Your record in this mode is " + best, page.Text("lblResultsRecord"));
@@ -163,7 +163,7 @@ namespace BrainAppWeb.Tests
                 page.Do(BalloonOrder(page).Select(balloon => "click " + balloon).Append("wait 0.6").ToArray());
             }
             Assert.Equal(412, page.Find<Grid>("gridLowest").Width);
-            page.Do("wait 60", "click btnBackToMenu");
+            page.Do("wait 61", "click btnBackToMenu");
 
             page.Begin("btnBalloon", "radDiff3Easy");
             Assert.Equal(181, page.Find<Grid>("gridLowest").Width);
