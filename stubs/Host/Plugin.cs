@@ -32,11 +32,11 @@ namespace Host
         public void Do(string line)
         {
             string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            object element = words.Length > 1 ? Page.FindName(words[1]) : null;
             if (words.Length == 0)
             {
                 return;
             }
+            object element = words.Length > 1 ? Page.FindName(words[1]) : null;
             if (words[0] == "wait" && words.Length == 2)
             {
                 Dispatcher.Pump(TimeSpan.FromSeconds(double.Parse(words[1], CultureInfo.InvariantCulture)));
