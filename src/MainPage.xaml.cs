@@ -90,8 +90,8 @@ namespace BrainAppWeb
         bool reverseballoons, correctballoon;
         bool b1popped, b2popped, b3popped;
         /// <summary>
-        /// Card Count answer clicks are ignored while this is false. That covers the moments while
-        /// new cards are being dealt and animated.
+        /// Card Count and Color Chaos answer clicks are ignored while this is false. That covers the
+        /// moments while new cards are being dealt and animated, or the next word is waited for.
         /// </summary>
         bool buttonsenabled = true;
 
@@ -2776,6 +2776,7 @@ namespace BrainAppWeb
             lblWord5.Foreground = lblWord1.Foreground;
 
             color = temp;
+            buttonsenabled = true;
         }
 
         /// <summary>
@@ -2784,7 +2785,7 @@ namespace BrainAppWeb
         /// </summary>
         private void btnRed5_Click(object sender, RoutedEventArgs e)
         {
-            if (color == 1)
+            if (buttonsenabled == true && color == 1)
             {
                 correctcount++;
                 if (sound == true)
@@ -2794,7 +2795,7 @@ namespace BrainAppWeb
                 }
                 CorrectColor();
             }
-            else
+            else if (buttonsenabled == true)
             {
                 incorrectcount++;
                 if (sound == true)
@@ -2810,7 +2811,7 @@ namespace BrainAppWeb
 
         private void btnGreen5_Click(object sender, RoutedEventArgs e)
         {
-            if (color == 2)
+            if (buttonsenabled == true && color == 2)
             {
                 correctcount++;
                 if (sound == true)
@@ -2820,7 +2821,7 @@ namespace BrainAppWeb
                 }
                 CorrectColor();
             }
-            else
+            else if (buttonsenabled == true)
             {
                 incorrectcount++;
                 if (sound == true)
@@ -2835,7 +2836,7 @@ namespace BrainAppWeb
 
         private void btnBlue5_Click(object sender, RoutedEventArgs e)
         {
-            if (color == 3)
+            if (buttonsenabled == true && color == 3)
             {
                 correctcount++;
                 if (sound == true)
@@ -2845,7 +2846,7 @@ namespace BrainAppWeb
                 }
                 CorrectColor();
             }
-            else
+            else if (buttonsenabled == true)
             {
                 incorrectcount++;
                 if (sound == true)
@@ -2860,7 +2861,7 @@ namespace BrainAppWeb
 
         private void btnYellow5_Click(object sender, RoutedEventArgs e)
         {
-            if (color == 4)
+            if (buttonsenabled == true && color == 4)
             {
                 correctcount++;
                 if (sound == true)
@@ -2870,7 +2871,7 @@ namespace BrainAppWeb
                 }
                 CorrectColor();
             }
-            else
+            else if (buttonsenabled == true)
             {
                 incorrectcount++;
                 if (sound == true)
@@ -2885,7 +2886,7 @@ namespace BrainAppWeb
 
         private void btnPurple5_Click(object sender, RoutedEventArgs e)
         {
-            if (color == 5)
+            if (buttonsenabled == true && color == 5)
             {
                 correctcount++;
                 if (sound == true)
@@ -2895,7 +2896,7 @@ namespace BrainAppWeb
                 }
                 CorrectColor();
             }
-            else
+            else if (buttonsenabled == true)
             {
                 incorrectcount++;
                 if (sound == true)
@@ -2909,17 +2910,18 @@ namespace BrainAppWeb
         }
 
         /// <summary>
-        /// Shows the tick and deals the next word after 500 ms. Clicks during that wait are still
-        /// scored against the same word.
+        /// Shows the tick and deals the next word after 500 ms. Clicks during that wait are ignored.
         /// </summary>
         private void CorrectColor()
         {
+            buttonsenabled = false;
             imgCoCorrect.Opacity = 1;
             Perform(() => CreateColor(), 500);
         }
 
         private void IncorrectColor()
         {
+            buttonsenabled = false;
             imgCoIncorrect.Opacity = 1;
             Perform(() => CreateColor(), 500);
         }
