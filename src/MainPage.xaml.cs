@@ -145,14 +145,10 @@ namespace BrainAppWeb
         {
             InitializeComponent();
 
-            ImageBrush brushSoundOff2 = new ImageBrush();
-            brushSoundOff2.ImageSource = new BitmapImage(new Uri("Images/sound_on.png", UriKind.Relative));
-            ImageBrush brushSoundOn2 = new ImageBrush();
-            brushSoundOn2.ImageSource = new BitmapImage(new Uri("Images/sound_off.png", UriKind.Relative));
-            // The brushes are swapped on purpose. The field named brushSoundOff ends up holding
-            // the sound_off image, and brushSoundOn holds the sound_on image.
-            brushSoundOff = brushSoundOn2;
-            brushSoundOn = brushSoundOff2;
+            brushSoundOn = new ImageBrush();
+            brushSoundOn.ImageSource = new BitmapImage(new Uri("Images/sound_on.png", UriKind.Relative));
+            brushSoundOff = new ImageBrush();
+            brushSoundOff.ImageSource = new BitmapImage(new Uri("Images/sound_off.png", UriKind.Relative));
             gridMainMenu.Visibility = Visibility.Visible;
             gridMainMenu.Opacity = 0;
             // The menu starts visible at opacity 0 so the fade-in storyboard brings it up.
@@ -176,37 +172,20 @@ namespace BrainAppWeb
             StartCountdown();
             sound = true;
 
-            ImageBrush brushBlueBalloon2 = new ImageBrush();
-            brushBlueBalloon2.ImageSource = new BitmapImage(new Uri("Images/balloon_blue.png", UriKind.Relative));
-            brushBlueBalloon = brushBlueBalloon2;
-            ImageBrush brushGreenBalloon2 = new ImageBrush();
-            brushGreenBalloon2.ImageSource = new BitmapImage(new Uri("Images/balloon_green.png", UriKind.Relative));
-            brushGreenBalloon = brushGreenBalloon2;
-            ImageBrush brushPinkBalloon2 = new ImageBrush();
-            brushPinkBalloon2.ImageSource = new BitmapImage(new Uri("Images/balloon_pink.png", UriKind.Relative));
-            brushPinkBalloon = brushPinkBalloon2;
-            ImageBrush brushPurpleBalloon2 = new ImageBrush();
-            brushPurpleBalloon2.ImageSource = new BitmapImage(new Uri("Images/balloon_purple.png", UriKind.Relative));
-            brushPurpleBalloon = brushPurpleBalloon2;
-            ImageBrush brushRedBalloon2 = new ImageBrush();
-            brushRedBalloon2.ImageSource = new BitmapImage(new Uri("Images/balloon_red.png", UriKind.Relative));
-            brushRedBalloon = brushRedBalloon2;
-            ImageBrush brushWhiteBalloon2 = new ImageBrush();
-            brushWhiteBalloon2.ImageSource = new BitmapImage(new Uri("Images/balloon_white.png", UriKind.Relative));
-            brushWhiteBalloon = brushWhiteBalloon2;
-            ImageBrush brushYellowBalloon2 = new ImageBrush();
-            brushYellowBalloon2.ImageSource = new BitmapImage(new Uri("Images/balloon_yellow.png", UriKind.Relative));
-            brushYellowBalloon = brushYellowBalloon2;
-
-            // The fields hold their own references, so clearing these locals does not affect the
-            // brushes.
-            brushBlueBalloon2 = null;
-            brushGreenBalloon2 = null;
-            brushPinkBalloon2 = null;
-            brushPurpleBalloon2 = null;
-            brushRedBalloon2 = null;
-            brushWhiteBalloon2 = null;
-            brushYellowBalloon2 = null;
+            brushBlueBalloon = new ImageBrush();
+            brushBlueBalloon.ImageSource = new BitmapImage(new Uri("Images/balloon_blue.png", UriKind.Relative));
+            brushGreenBalloon = new ImageBrush();
+            brushGreenBalloon.ImageSource = new BitmapImage(new Uri("Images/balloon_green.png", UriKind.Relative));
+            brushPinkBalloon = new ImageBrush();
+            brushPinkBalloon.ImageSource = new BitmapImage(new Uri("Images/balloon_pink.png", UriKind.Relative));
+            brushPurpleBalloon = new ImageBrush();
+            brushPurpleBalloon.ImageSource = new BitmapImage(new Uri("Images/balloon_purple.png", UriKind.Relative));
+            brushRedBalloon = new ImageBrush();
+            brushRedBalloon.ImageSource = new BitmapImage(new Uri("Images/balloon_red.png", UriKind.Relative));
+            brushWhiteBalloon = new ImageBrush();
+            brushWhiteBalloon.ImageSource = new BitmapImage(new Uri("Images/balloon_white.png", UriKind.Relative));
+            brushYellowBalloon = new ImageBrush();
+            brushYellowBalloon.ImageSource = new BitmapImage(new Uri("Images/balloon_yellow.png", UriKind.Relative));
 
             lblExerciseDesc.Text = "Let's exercise your brain! Choose an exercise from the selection above. Two exercises are available each day, your scores will be saved to the Score Pad." + "\r\n" + "\r\n" + "Download Brain App to discover your 'Brain App IQ' and enjoy even more features.";
 
