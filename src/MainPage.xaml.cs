@@ -296,36 +296,21 @@ namespace BrainAppWeb
             // not caught here.
             try
             {
-                string input = (string)userScores["score301"];
-                record301 = int.Parse(input);
-                string input2 = (string)userScores["score302"];
-                record302 = int.Parse(input2);
-                string input3 = (string)userScores["score303"];
-                record303 = int.Parse(input3);
-                string input4 = (string)userScores["score601"];
-                record601 = int.Parse(input4);
-                string input5 = (string)userScores["score602"];
-                record602 = int.Parse(input5);
-                string input6 = (string)userScores["score603"];
-                record603 = int.Parse(input6);
-                string input7 = (string)userScores["score991"];
-                record991 = int.Parse(input7);
-                string input8 = (string)userScores["score992"];
-                record992 = int.Parse(input8);
-                string input9 = (string)userScores["score801"];
-                record801 = int.Parse(input9);
-                string input10 = (string)userScores["score802"];
-                record802 = int.Parse(input10);
-                string input11 = (string)userScores["score701"];
-                record701 = int.Parse(input11);
-                string input12 = (string)userScores["score702"];
-                record702 = int.Parse(input12);
-                string input13 = (string)userScores["score703"];
-                record703 = int.Parse(input13);
-                string input14 = (string)userScores["score401"];
-                record401 = int.Parse(input14);
-                string input15 = (string)userScores["score402"];
-                record402 = int.Parse(input15);
+                record301 = int.Parse((string)userScores["score301"]);
+                record302 = int.Parse((string)userScores["score302"]);
+                record303 = int.Parse((string)userScores["score303"]);
+                record601 = int.Parse((string)userScores["score601"]);
+                record602 = int.Parse((string)userScores["score602"]);
+                record603 = int.Parse((string)userScores["score603"]);
+                record991 = int.Parse((string)userScores["score991"]);
+                record992 = int.Parse((string)userScores["score992"]);
+                record801 = int.Parse((string)userScores["score801"]);
+                record802 = int.Parse((string)userScores["score802"]);
+                record701 = int.Parse((string)userScores["score701"]);
+                record702 = int.Parse((string)userScores["score702"]);
+                record703 = int.Parse((string)userScores["score703"]);
+                record401 = int.Parse((string)userScores["score401"]);
+                record402 = int.Parse((string)userScores["score402"]);
             }
             catch (KeyNotFoundException)
             {
