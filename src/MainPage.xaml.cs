@@ -1074,27 +1074,27 @@ namespace BrainAppWeb
             {
                 FakeAnswer();
                 answer1value = eqAnswer - randomoffset;
-                btnSMA1.Content = (answerUpdate);
+                btnSMA1.Content = answerUpdate;
 
                 FakeAnswer();
                 answer2value = eqAnswer - randomoffset;
-                btnSMA2.Content = (answerUpdate);
+                btnSMA2.Content = answerUpdate;
 
                 FakeAnswer();
                 answer3value = eqAnswer - randomoffset;
-                btnSMA3.Content = (answerUpdate);
+                btnSMA3.Content = answerUpdate;
 
                 FakeAnswer();
                 answer4value = eqAnswer - randomoffset;
-                btnSMA4.Content = (answerUpdate);
+                btnSMA4.Content = answerUpdate;
 
                 FakeAnswer();
                 answer5value = eqAnswer - randomoffset;
-                btnSMA5.Content = (answerUpdate);
+                btnSMA5.Content = answerUpdate;
 
                 FakeAnswer();
                 answer6value = eqAnswer - randomoffset;
-                btnSMA6.Content = (answerUpdate);
+                btnSMA6.Content = answerUpdate;
 
                 randomanswer = random.Next(0, 6);
                 if (randomanswer == 0)
@@ -1133,27 +1133,27 @@ namespace BrainAppWeb
             {
                 FakeAnswer();
                 answer1value = eqAnswer - randomoffset;
-                btnCCA1.Content = (answerUpdate);
+                btnCCA1.Content = answerUpdate;
 
                 FakeAnswer();
                 answer2value = eqAnswer - randomoffset;
-                btnCCA2.Content = (answerUpdate);
+                btnCCA2.Content = answerUpdate;
 
                 FakeAnswer();
                 answer3value = eqAnswer - randomoffset;
-                btnCCA3.Content = (answerUpdate);
+                btnCCA3.Content = answerUpdate;
 
                 FakeAnswer();
                 answer4value = eqAnswer - randomoffset;
-                btnCCA4.Content = (answerUpdate);
+                btnCCA4.Content = answerUpdate;
 
                 FakeAnswer();
                 answer5value = eqAnswer - randomoffset;
-                btnCCA5.Content = (answerUpdate);
+                btnCCA5.Content = answerUpdate;
 
                 FakeAnswer();
                 answer6value = eqAnswer - randomoffset;
-                btnCCA6.Content = (answerUpdate);
+                btnCCA6.Content = answerUpdate;
 
                 randomanswer = random.Next(0, 6);
                 if (randomanswer == 0)
@@ -1744,7 +1744,6 @@ namespace BrainAppWeb
         {
             if (menumode == 992)
             {
-                temp = 0;
                 temp = random.Next(0, 2);
                 if (temp == 0)
                 {
