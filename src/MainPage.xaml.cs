@@ -55,7 +55,7 @@ namespace BrainAppWeb
         /// </summary>
         int randomoffset;
         int eqAnswer;
-        int randomtemp;
+        int randomdirection;
         /// <summary>
         /// The wrong answer FakeAnswer builds last. Its text goes into answerUpdate for the button
         /// label.
@@ -1201,12 +1201,12 @@ namespace BrainAppWeb
             {
                 randomoffset = random.Next(0, offsetlimit);
                 randomoffset = randomoffset + 2 - (offsetlimit / 3);
-                randomtemp = random.Next(0, 2);
-                if (randomtemp == 0)
+                randomdirection = random.Next(0, 2);
+                if (randomdirection == 0)
                 {
                     truefake = eqAnswer - randomoffset;
                 }
-                if (randomtemp == 1)
+                if (randomdirection == 1)
                 {
                     truefake = eqAnswer + randomoffset;
                 }
